@@ -355,6 +355,7 @@ public class cGame : MonoBehaviour
 		GameObject ob = (GameObject)Instantiate( m_unitPrefab );
 		ob.transform.parent = m_unitPrefab.transform.parent.parent;
 		GameObject ob2D = (GameObject)Instantiate( m_unitPrefab2D );
+		ob2D.SetActive( true );
 		ob2D.transform.parent = m_unitPrefab2D.transform.parent;
 		ob2D.transform.localScale = new Vector3( 26, 26, 1 );
 		
@@ -544,8 +545,8 @@ public class cGame : MonoBehaviour
 		m_isWhiteTurn = m_abstractBoard.whiteTurnToMove;
 		cGlobal.m_gameData.m_isWhiteTurn = m_isWhiteTurn;
 		
-		_checkGameOver();
 		playSound( m_moveSnd );
+		_checkGameOver();
 		
 		// The move is saved after the game-over check; gameOver clears the list, so a finished
 		// game does not resume.
