@@ -117,7 +117,7 @@ public class RulesTests
 		cgBoard board = position( "......k./.....ppp/......../......../......../......../......../R.....K.", true );
 		cgSimpleMove m = think( board, true );
 		Assert.Equal( "a8", cgGlobal.SquareNames[m.to] );
-		Assert.Equal( 0, board.moves.Count );
+		Assert.Empty( board.moves );
 
 		board = position( "....k.../......../......../...q..../....P.../......../......../....K...", true );
 		Assert.Equal( "d5", cgGlobal.SquareNames[think( board, true ).to] );
