@@ -54,9 +54,12 @@ public static class Program
 				break;
 			case "click":
 				Collider touched = GameObject.Find( words[1] )?.GetComponent<Collider>();
-				foreach ( cProbeTrigger probe in UnityEngine.Object.FindObjectsOfType<cProbeTrigger>().Where( p => touched != null ) )
+				if ( touched != null )
 				{
-					probe.gameObject.SendMessage( "OnTriggerStay", touched, SendMessageOptions.DontRequireReceiver );
+					foreach ( cProbeTrigger probe in UnityEngine.Object.FindObjectsOfType<cProbeTrigger>() )
+					{
+						probe.gameObject.SendMessage( "OnTriggerStay", touched, SendMessageOptions.DontRequireReceiver );
+					}
 				}
 				Input.mouseButtons[0] = Input.mouseButtonsDown[0] = true;
 				frames( c_frameTime );
