@@ -114,7 +114,7 @@ public class cgBoard
 	// Adds the move when the square is on the board and not the mover's own; true when the square was empty.
 	bool addMove( List<cgSimpleMove> list, int from, int f, int r, int s )
 	{
-		if ( f < 0 || f > 7 || r < 0 || r > 7 || squares[r * 8 + f] * s > 0 )
+		if ( !onBoard( f, r ) || squares[r * 8 + f] * s > 0 )
 		{
 			return false;
 		}
@@ -135,7 +135,7 @@ public class cgBoard
 		}
 		for ( int side = -1; side <= 1; side += 2 )
 		{
-			if ( f + side >= 0 && f + side <= 7 && squares[ahead * 8 + f + side] * s < 0 )
+			if ( onBoard( f + side, ahead ) && squares[ahead * 8 + f + side] * s < 0 )
 			{
 				addPawnMove( list, from, ahead * 8 + f + side );
 			}
@@ -205,9 +205,14 @@ public class cgBoard
 		return king >= 0 && isAttacked( king, !white );
 	}
 
+	static bool onBoard( int f, int r )
+	{
+		return f >= 0 && f <= 7 && r >= 0 && r <= 7;
+	}
+
 	sbyte pieceAt( int f, int r )
 	{
-		return f < 0 || f > 7 || r < 0 || r > 7 ? (sbyte)0 : squares[r * 8 + f];
+		return onBoard( f, r ) ? squares[r * 8 + f] : (sbyte)0;
 	}
 
 	bool isAttacked( int square, bool byWhite )
@@ -227,7 +232,7 @@ public class cgBoard
 			}
 			int distance = 1;
 			sbyte piece = 0;
-			while ( piece == 0 && f + distance * s_directions[d] is >= 0 and <= 7 && r + distance * s_directions[d + 1] is >= 0 and <= 7 )
+			while ( piece == 0 && onBoard( f + distance * s_directions[d], r + distance * s_directions[d + 1] ) )
 			{
 				piece = pieceAt( f + distance * s_directions[d], r + distance * s_directions[d + 1] );
 				++distance;
