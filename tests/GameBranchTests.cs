@@ -15,7 +15,7 @@ public class GameBranchTests
 	public void clickOnUnreachableCellSelectsThePieceThereOrNothing()
 	{
 		string output = play( "click 52", "click 51", "show", "click 28", "show", "click 36", "show" );
-		string[] lit = output.Split( '\n' ).Where( l => l.StartsWith( "lit:" ) ).ToArray();
+		string[] lit = Player.lines( output, "lit:" );
 		Assert.Equal( new string[] { "lit: d4 d3 d2", "lit: ", "lit: " }, lit );
 		Assert.Contains( "2 P P P P P P P P", output.Substring( output.LastIndexOf( "scene" ) ) );
 	}

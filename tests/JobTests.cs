@@ -24,7 +24,7 @@ public class JobTests
 	public void menuPanelsGoBackAndExitSaves()
 	{
 		string output = m_player.play( "wait 3.2", "show", "button NewGame", "show", "button Easy", "show", "button Back", "button MainMenu", "show", "button Exit", "show" );
-		string[] buttons = output.Split( '\n' ).Where( l => l.StartsWith( "buttons:" ) ).ToArray();
+		string[] buttons = Player.lines( output, "buttons:" );
 		Assert.Equal( new string[] { "buttons: NewGame Exit", "buttons: PlayerVsPlayer Easy Normal Hard MainMenu", "buttons: PlayWhite PlayBlack Back", "buttons: NewGame Exit" }, buttons );
 		Assert.EndsWith( "Game saved\n", output );
 	}
@@ -95,7 +95,7 @@ public class JobTests
 	public void logShowsNewestMovesAndScrolls()
 	{
 		string[] commands = Player.moves( "a2-a3", "a7-a6", "b2-b3", "b7-b6", "c2-c3", "c7-c6", "d2-d3", "d7-d6" ).Concat( new string[] { "show", "button ScrollUp", "show", "button ScrollDown", "show", "slide LogSlider 1", "show" } ).ToArray();
-		string[] first = play( Player.s_newGame, commands ).Split( '\n' ).Where( l => l.StartsWith( "Log1:" ) ).ToArray();
+		string[] first = Player.lines( play( Player.s_newGame, commands ), "Log1:" );
 		Assert.Equal( new string[] { "Log1: 3. b2-b3", "Log1: 2. a7-a6", "Log1: 3. b2-b3", "Log1: 1. a2-a3" }, first );
 	}
 
@@ -103,7 +103,7 @@ public class JobTests
 	public void clockCountsAndStopsWhilePaused()
 	{
 		string output = play( Player.s_newGame, "wait 2", "show", "key Escape", "wait 3", "show", "button Resume", "wait 1", "show" );
-		string[] times = output.Split( '\n' ).Where( l => l.StartsWith( "Time:" ) ).ToArray();
+		string[] times = Player.lines( output, "Time:" );
 		Assert.Equal( new string[] { "Time: 00:02", "Time: 00:02", "Time: 00:03" }, times );
 	}
 

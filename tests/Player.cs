@@ -28,6 +28,12 @@ public class Player
 		return File.ReadAllText( Path.Combine( m_dataDir, "save.xml" ) );
 	}
 
+	// The printed lines that start with prefix, in order.
+	public static string[] lines( string output, string prefix )
+	{
+		return output.Split( '\n' ).Where( l => l.StartsWith( prefix ) ).ToArray();
+	}
+
 	// "e2-e4" becomes the two clicks on cells 52 and 36 and a wait for the move to end.
 	public static string[] moves( params string[] list )
 	{

@@ -109,7 +109,7 @@ namespace UnityEngine
 		public static void Frame( float deltaTime )
 		{
 			Time.deltaTime = deltaTime;
-			List<MonoBehaviour> behaviours = new List<MonoBehaviour>( Object.FindObjectsOfType<MonoBehaviour>() );
+			MonoBehaviour[] behaviours = Object.FindObjectsOfType<MonoBehaviour>();
 			foreach ( MonoBehaviour b in behaviours )
 			{
 				if ( !b.m_started && b && b.gameObject.activeInHierarchy )
