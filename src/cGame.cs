@@ -546,11 +546,11 @@ public class cGame : MonoBehaviour
 		cGlobal.m_gameData.m_isWhiteTurn = m_isWhiteTurn;
 		
 		playSound( m_moveSnd );
-		_checkGameOver();
 		
-		// The move is saved after the game-over check; gameOver clears the list, so a finished
+		// The move is saved before the game-over check; gameOver clears the list, so a finished
 		// game does not resume.
 		cGlobal.m_gameData.m_moves.Add( move );
+		_checkGameOver();
 		m_log.updateLog( move );
 		
 		m_cpuThinkProgress = 0;
@@ -722,6 +722,7 @@ public class cGame : MonoBehaviour
 		}
 		
 		m_isWhiteTurn = m_abstractBoard.whiteTurnToMove;
+		cGlobal.m_gameData.m_isWhiteTurn = m_isWhiteTurn;
 		
 		// The whole view, log and saved move list are rebuilt from the reverted board instead of
 		// patching units.

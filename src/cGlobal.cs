@@ -88,7 +88,16 @@ public class cGlobal
 		XmlDocument doc = new XmlDocument();
 		// Clearing the resolver stops the parser loading external resources named in the file.
 		doc.XmlResolver = null;
-		doc.LoadXml( xml );
+		try
+		{
+			doc.LoadXml( xml );
+		}
+		catch ( XmlException )
+		{
+			// A truncated or empty save is written anew with the defaults.
+			saveGame();
+			return;
+		}
 		
 		int i = 0;
 		XmlNodeList node = doc.GetElementsByTagName( "data" );

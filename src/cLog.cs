@@ -74,7 +74,7 @@ public class cLog : MonoBehaviour
         }
         // The slider write below will fire onSlider; mark it to be ignored.
         m_ignoreOnSliderEvent = true;
-        float val = 1.0f - ( (float)m_scrollPos / ( m_log.Count - m_logLabels.Length ) );
+        float val = 1.0f - ( (float)m_scrollPos / Mathf.Max( 1, m_log.Count - m_logLabels.Length ) );
         if( val < 0 ) val = 0;
         else if( val > 1.0f ) val = 1.0f;
         m_logSlider.sliderValue = val;

@@ -38,6 +38,8 @@ public class cUnit : MonoBehaviour
         {
             index = 5 - ( (int)type );
         }
+        // A promoted pawn's model is switched off before the new one is switched on.
+        foreach( GameObject model in m_models ) model.SetActive( false );
         m_models[index].SetActive( true );
         if( m_model2D )
         {

@@ -18,6 +18,10 @@ public class JobTests
 		string output = m_player.play( "show", "wait 3.2", "show" );
 		Assert.Matches( "scene: logo(.|\n)*scene: menu", output );
 		Assert.Contains( "<white>True</white>", m_player.save() );
+
+		File.WriteAllText( Path.Combine( m_player.m_dataDir, "save.xml" ), "<data>\n<white>" );
+		Assert.Contains( "scene: menu", m_player.play( "wait 3.2", "show" ) );
+		Assert.Contains( "<white>True</white>", m_player.save() );
 	}
 
 	[Fact]
@@ -69,6 +73,10 @@ public class JobTests
 		Assert.Contains( "sound: win", output );
 		Assert.Contains( "buttons: NewGame Exit", output );
 		Assert.Contains( "Result: White wins", output );
+
+		// Closed on the mating move, the game isn't saved to continue.
+		m_player.play( Player.s_newGame.Concat( Player.moves( "f2-f3", "e7-e5", "g2-g4", "d8-h4" ).SkipLast( 1 ) ).ToArray() );
+		Assert.DoesNotContain( "move", m_player.save() );
 	}
 
 	[Fact]

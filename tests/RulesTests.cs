@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -77,6 +78,13 @@ public class RulesTests
 		board.revert();
 		Assert.Equal( 1, board.squares[cgGlobal.IndexFromCellName( "c7" )] );
 		Assert.Equal( -3, board.squares[cgGlobal.IndexFromCellName( "d8" )] );
+
+		// The piece on screen then shows the queen's model alone.
+		cUnit unit = new GameObject().AddComponent<cUnit>();
+		unit.m_models = Enumerable.Range( 0, 12 ).Select( i => new GameObject() ).ToArray();
+		unit.setType( cgChessPieceScript.Type.WhitePawn );
+		unit.queened();
+		Assert.Equal( new int[] { 4 }, Enumerable.Range( 0, 12 ).Where( i => unit.m_models[i].active ) );
 	}
 
 	[Fact]
