@@ -239,8 +239,7 @@ public class cGame : MonoBehaviour
 				}
 			}
 			
-			Camera cam = m_cam;
-			Ray ray = cam.ScreenPointToRay( Input.mousePosition );
+			Ray ray = m_cam.ScreenPointToRay( Input.mousePosition );
 			RaycastHit hit;
 			// The probe follows the board hit point just above its surface; missing the board
 			// clears the hover cell.
@@ -289,7 +288,7 @@ public class cGame : MonoBehaviour
 	/** Создаёт клетки на доске */
 	private void createCells()
 	{
-		for ( int i = 0; i < 64; ++i )
+		for ( int i = 0; i < m_cells.Length; ++i )
 		{
 			GameObject ob = (GameObject) Instantiate( m_cellPlane );
 			// Clones go to the template's grandparent, so hiding the template later leaves them
@@ -511,7 +510,7 @@ public class cGame : MonoBehaviour
 			Debug.Log( "Error: Can't find any unit on cell "+cgGlobal.SquareNames[move.from] );
 		}
 		cgSquareScript cell = getCellByName(cgGlobal.SquareNames[move.to]);
-		if ( (bool)u )
+		if ( u )
 		{
 			u.moveToSquare( cell );
 		}
@@ -666,7 +665,7 @@ public class cGame : MonoBehaviour
 	private void gameOver( bool whiteWin, bool blackWin )
 	{
 		// Saved moves are cleared so a finished game is not resumed at next launch.
-		cGlobal.m_gameData.m_moves = new List<global::cgSimpleMove>();
+		cGlobal.m_gameData.m_moves = new List<cgSimpleMove>();
 		
 		m_isGameDone = true;
 		
@@ -695,7 +694,7 @@ public class cGame : MonoBehaviour
 	private void onRestart()
 	{
 		Debug.Log( "Game Restarted" );
-		cGlobal.m_gameData.m_moves = new List<global::cgSimpleMove>();
+		cGlobal.m_gameData.m_moves = new List<cgSimpleMove>();
 		cGlobal.m_gameData.m_gameTime = 0;
 		Application.LoadLevel( "game" );
 	}
