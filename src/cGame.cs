@@ -370,7 +370,7 @@ public class cGame : MonoBehaviour
 	 * выделяет фигуру или перемещает выделенную фигуру в указанную клетку */
 	private void onClickOnBoard()
 	{
-		removeHightlightedCell();
+		removeHighlightedCells();
 		
 		// A click either selects a piece or, with one selected, tries a move; highlights are
 		// cleared first either way.
@@ -441,7 +441,7 @@ public class cGame : MonoBehaviour
 	}
 	
 	/** Скрывет выделенные в данный момент клетки, в которую можно переместить выделенную фигуру */
-	private void removeHightlightedCell()
+	private void removeHighlightedCells()
 	{
 		foreach ( GameObject ob in m_cells )
 		{
@@ -526,10 +526,10 @@ public class cGame : MonoBehaviour
 		if ( move is cgCastlingMove )
 		{
 			// Если ход является рокировкой, то дополнительно перемещаем ладью
-			cUnit ladya = getUnitOnCell( cgGlobal.SquareNames[ (move as cgCastlingMove).secondFrom ] );
-			if ( (bool)ladya )
+			cUnit rook = getUnitOnCell( cgGlobal.SquareNames[ (move as cgCastlingMove).secondFrom ] );
+			if ( rook )
 			{
-				ladya.moveToSquare( getCellByName(cgGlobal.SquareNames[(move as cgCastlingMove).secondTo])  );
+				rook.moveToSquare( getCellByName(cgGlobal.SquareNames[(move as cgCastlingMove).secondTo])  );
 			}
 		}
 		else if ( move is cgEnPassantMove )

@@ -99,9 +99,8 @@ public class cGlobal
 			return;
 		}
 		
-		int i = 0;
-		XmlNodeList node = doc.GetElementsByTagName( "data" );
-		foreach ( XmlNode n in node[0].ChildNodes )
+		XmlNodeList nodes = doc.GetElementsByTagName( "data" );
+		foreach ( XmlNode n in nodes[0].ChildNodes )
 		{
 			if ( n.NodeType == XmlNodeType.Comment )
 			{
@@ -161,7 +160,7 @@ public class cGlobal
 					move = new cgEnPassantMove();
 				}
 				
-				for ( i = 0; i < n.Attributes.Count; ++i )
+				for ( int i = 0; i < n.Attributes.Count; ++i )
 				{
 					parseMoveAttribute( move, n.Attributes[i].Name, n.Attributes[i].InnerText );
 				}
