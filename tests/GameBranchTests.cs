@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// The branches the jobs rest on, played through the example.
+// The branches that play rests on, played through the example.
 public class GameBranchTests
 {
 	Player m_player = new Player();

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The chess rules and the computer player that the game's jobs rest on.
+// The chess rules and the computer player that the game rests on.
 public class RulesTests
 {
 	// Eight rows from rank 8 down, K Q R B N P white, lower case black, '.' empty.

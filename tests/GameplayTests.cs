@@ -2,8 +2,8 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// One test a job of JOBS.md, each through the example as a player runs it.
-public class JobTests
+// One test for each thing a player does, played through the example as a player plays.
+public class GameplayTests
 {
 	Player m_player = new Player();
 
