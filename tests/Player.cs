@@ -37,12 +37,7 @@ public class Player
 	// "e2-e4" becomes the two clicks on cells 52 and 36 and a wait for the move to end.
 	public static string[] moves( params string[] list )
 	{
-		return list.SelectMany( m => new string[] { "click " + cell( m.Substring( 0, 2 ) ), "click " + cell( m.Substring( 3, 2 ) ), "wait 0.4" } ).ToArray();
-	}
-
-	public static int cell( string square )
-	{
-		return ( '8' - square[1] ) * 8 + square[0] - 'a';
+		return list.SelectMany( m => new string[] { "click " + cgGlobal.IndexFromCellName( m.Substring( 0, 2 ) ), "click " + cgGlobal.IndexFromCellName( m.Substring( 3, 2 ) ), "wait 0.4" } ).ToArray();
 	}
 
 	// The splash, then a new game of two humans.
